@@ -53,11 +53,11 @@ namespace SRDataMaker {
 				MessageBox.Show("Outpath Missing");
 				return;
 			}
-			if(!File.Exists(high_path.Content.ToString())) {
+			if(!File.Exists(high_path.Content?.ToString())) {
 				MessageBox.Show("High_path Missing");
 				return;
 			}
-			if(!File.Exists(low_path.Content.ToString())) {
+			if(!File.Exists(low_path.Content?.ToString())) {
 				MessageBox.Show("Low path Missing");
 				return;
 			}
