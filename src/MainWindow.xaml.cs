@@ -72,8 +72,8 @@ namespace SRDataMaker {
 		}
 
 		private void MakeDataset() {
-			var hCap = new VideoCapture(high_path.Content.ToString());
-			var lCap = new VideoCapture(low_path.Content.ToString());
+			using var hCap = new VideoCapture(high_path.Content.ToString());
+			using var lCap = new VideoCapture(low_path.Content.ToString());
 			// The bitmaps are sized to the target so each resized frame can be copied into them,
 			// and Bgr24 matches the three-channel frames.
 			WriteableBitmap hWBmp = new WriteableBitmap(ImgWidth,ImgHeight,96,96, PixelFormats.Bgr24,null); 
@@ -96,8 +96,8 @@ namespace SRDataMaker {
 			// The starting number is kept so the final message reports only this run's count.
 			int beforeNum = num;
 			while (making) {
-				var hFrame = new Mat();
-				var lFrame = new Mat();
+				using var hFrame = new Mat();
+				using var lFrame = new Mat();
 				hCap.Read(hFrame);
 				lCap.Read(lFrame);
 				// Frames are paired only by read order, and the run ends as soon as either video
